@@ -341,8 +341,7 @@ namespace LormeDor.Program.ExcelParser
             changeValuesRange.Value2 = values;
 
             watch.Stop();
-            // Elapsed.Seconds is only the seconds component, so a run of 1 min 5 s logs 5.
-            Logger.Current.LogInfo($"Затрачено времени на замену номеров накладных: {watch.Elapsed.Seconds} секунд.");
+            Logger.Current.LogInfo($"Затрачено времени на замену номеров накладных: {(int)watch.Elapsed.TotalSeconds} секунд.");
             Logger.Current.LogInfo("Номера приходных накладных заменены.");
             // The token release is started without awaiting, so Process can finish and save before
             // the release completes.

@@ -27,7 +27,6 @@ namespace LormeDor.Program.ExcelParser.Views
             timer.Start();
 
             this.DataContext = this;
-            labelTimer.Content = Timer;
         }
 
         private void Timer1_Tick(object sender, EventArgs e)
