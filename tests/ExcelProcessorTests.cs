@@ -7,6 +7,10 @@ using Xunit;
 
 namespace LormeDor.Program.ExcelParser.Tests
 {
+    /// <summary>
+    /// Process is not run here: its work creates a ProgressWindowViewModel, whose WPF window type Mono cannot
+    /// load, so the method fails before its own error handling.
+    /// </summary>
     public class ExcelProcessorTests
     {
         [Fact]
