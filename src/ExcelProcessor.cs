@@ -187,7 +187,7 @@ namespace LormeDor.Program.ExcelParser
 
                     if (IsEqual(cellValue, _expenseRangeFirstCellHeader))
                     {
-                        var belowCell = _usedRange.Cells[cell.Row + 1, cell.Column];
+                        var belowCell = _usedRange.Worksheet.Cells[cell.Row + 1, cell.Column];
 
                         // When the next row is itself a header the block would be empty, so no
                         // start is recorded.
@@ -203,7 +203,7 @@ namespace LormeDor.Program.ExcelParser
                         if (IsEqual(cellValue, _expenseRangeIntermediateCellHeader) ||
                             IsEqual(cellValue, _expenseRangeLastCellHeader))
                         {
-                            var upperCell = _usedRange.Cells[cell.Row - 1, cell.Column];
+                            var upperCell = _usedRange.Worksheet.Cells[cell.Row - 1, cell.Column];
 
                             if (!IsCellContainsHeader(upperCell))
                             {
@@ -224,13 +224,13 @@ namespace LormeDor.Program.ExcelParser
         private void ReplaceNames(List<NameMapping> nameMappings)
         {
             Range expenseRange = GetRange(_expenseRangeFirstCellHeader, _expenseRangeLastCellHeader);
-            var worksheet = _usedRange.Cells;
+            var worksheet = _usedRange.Worksheet.Cells;
 
             foreach (Range cell in expenseRange)
             {
-                // Comparison is against the raw cell value, so only text cells with an exact,
-                // case-sensitive match are renamed.
-                var nameMapping = nameMappings.FirstOrDefault(x => x.CurrentName == cell?.Value);
+                // Comparison is against the cell's text, so only text cells with an exact,
+                // case-sensitive match are renamed; numbers and dates match nothing.
+                var nameMapping = nameMappings.FirstOrDefault(x => x.CurrentName == (cell?.Value as string));
                 if (nameMapping != null)
                 {
                     // The "Не изменять" marker is turned into the current name, mutating the
@@ -247,7 +247,7 @@ namespace LormeDor.Program.ExcelParser
                 {
                     // Column AF is fixed; it is blanked on every row of the expense range whose
                     // text contains "реализация" in any case.
-                    _usedRange.Range[$"AF{cell.Row}"].Value2 = string.Empty;
+                    _usedRange.Worksheet.Range[$"AF{cell.Row}"].Value2 = string.Empty;
                 }
             }
 

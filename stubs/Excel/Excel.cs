@@ -53,6 +53,13 @@ namespace Microsoft.Office.Interop.Excel
     public interface Worksheet
     {
         Range UsedRange { get; }
+
+        Range Cells { get; }
+
+        /// <summary>
+        /// Range["A1"] goes through the default indexer of the range returned.
+        /// </summary>
+        Range Range { get; }
     }
 
     public interface Range : IEnumerable
@@ -65,6 +72,8 @@ namespace Microsoft.Office.Interop.Excel
         Range Cells { get; }
 
         Range Rows { get; }
+
+        Worksheet Worksheet { get; }
 
         int Count { get; }
 
