@@ -91,6 +91,7 @@ namespace LormeDor.Program.ExcelParser
                 {
                     Logger.Current.LogError("Что-то пошло не так при обработке файла.");
                     Logger.Current.LogError(e.ToString());
+                    _progressWindow?.CloseWindow();
                 }
                 finally
                 {
