@@ -36,6 +36,7 @@ namespace LormeDor.Program.ExcelParser
                                                           + "&pass="
                                                           + LormeDor.Program.ExcelParser.Properties.Settings.Default
                                                               .IikoSHA1Password);
+                response.EnsureSuccessStatusCode();
                 token = await response.Content.ReadAsStringAsync();
             }
             catch (HttpRequestException ex)
@@ -108,7 +109,7 @@ namespace LormeDor.Program.ExcelParser
                 var response = await _httpClient.GetAsync("resto/api/documents/export/incomingInvoice/byNumber?key="
                                                           + token
                                                           + "&number="
-                                                          + incomingInvoiceNumber
+                                                          + System.Uri.EscapeDataString(incomingInvoiceNumber)
                                                           + "&from=2022-01-01&to="
                                                           + System.DateTime.Now.ToString("yyyy-MM-dd")
                                                           + "&currentYear=false");

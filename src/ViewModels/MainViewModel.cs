@@ -232,7 +232,7 @@ namespace LormeDor.Program.ExcelParser.ViewModels
             {
                 // Compares by Name text, since NewName instances are new objects and would never
                 // be equal by reference.
-                if (!newNames.Select(nn => nn.Name.ToString()).Contains(key.Name.ToString())) //list is string , so check it by comparing it's value
+                if (!newNames.Concat(missedInCache).Select(nn => nn.Name.ToString()).Contains(key.Name.ToString())) //list is string , so check it by comparing it's value
                 {
                     missedInCache.Add(key);
                 }

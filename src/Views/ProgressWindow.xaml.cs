@@ -25,6 +25,7 @@ namespace LormeDor.Program.ExcelParser.Views
             timer.Interval = TimeSpan.FromSeconds(1);
             timer.Tick += new EventHandler(Timer1_Tick);
             timer.Start();
+            Closed += (sender, e) => timer.Stop();
 
             this.DataContext = this;
         }
