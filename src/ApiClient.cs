@@ -61,7 +61,7 @@ namespace LormeDor.Program.ExcelParser
             }
         }
 
-        public async System.Threading.Tasks.Task RealeaseToken(string token)
+        public async System.Threading.Tasks.Task ReleaseToken(string token)
         {
             // A null token means sign-in already failed and logged its own error, so there is
             // nothing to release.

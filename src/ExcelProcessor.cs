@@ -346,7 +346,7 @@ namespace LormeDor.Program.ExcelParser
             Logger.Current.LogInfo("Номера приходных накладных заменены.");
             // The token release is started without awaiting, so Process can finish and save before
             // the release completes.
-            Task.Run(() => apiClient.RealeaseToken(token));
+            Task.Run(() => apiClient.ReleaseToken(token));
         }
 
         private bool IsEqual(string firstName, string secondName)

@@ -41,7 +41,7 @@ namespace LormeDor.Program.ExcelParser.Tests
             var token = await apiClient.GetToken();
             Assert.Equal("ПН-7731", await apiClient.GetIncomingInvoice("1001", token));
             Assert.Equal("ПН-8802", await apiClient.GetIncomingInvoice("1002", token));
-            await apiClient.RealeaseToken(token);
+            await apiClient.ReleaseToken(token);
 
             Assert.Null(await apiClient.GetIncomingInvoice("1001", token));
         }
