@@ -100,7 +100,7 @@ namespace LormeDor.Program.ExcelParser
                 return null;
             }
 
-            IncomingInvoiceDtoes incomingDocumentNumber = null;
+            IncomingInvoiceDtoes incomingInvoices = null;
 
             try
             {
@@ -119,12 +119,12 @@ namespace LormeDor.Program.ExcelParser
                 if (stream != null && response.IsSuccessStatusCode)
                 {
                     var xmlSerializer = new XmlSerializer(typeof(IncomingInvoiceDtoes));
-                    incomingDocumentNumber = xmlSerializer.Deserialize(stream) as IncomingInvoiceDtoes;
+                    incomingInvoices = xmlSerializer.Deserialize(stream) as IncomingInvoiceDtoes;
                 }
 
                 // Returns null when the body deserializes to no document or the document has no
                 // incoming number, so null covers both "not found" and failure.
-                return incomingDocumentNumber?.Document?.IncomingDocumentNumber;
+                return incomingInvoices?.Document?.IncomingDocumentNumber;
             }
             catch (HttpRequestException ex)
             {

@@ -225,7 +225,7 @@ namespace LormeDor.Program.ExcelParser
         private void ReplaceNames(List<NameMapping> nameMappings)
         {
             Range expenseRange = GetRange(_expenseRangeFirstCellHeader, _expenseRangeLastCellHeader);
-            var worksheet = _usedRange.Worksheet.Cells;
+            var worksheetCells = _usedRange.Worksheet.Cells;
 
             foreach (Range cell in expenseRange)
             {
@@ -240,7 +240,7 @@ namespace LormeDor.Program.ExcelParser
                     {
                         nameMapping.NewName = nameMapping.CurrentName;
                     }
-                    worksheet[cell.Row, cell.Column] = nameMapping.NewName;
+                    worksheetCells[cell.Row, cell.Column] = nameMapping.NewName;
                 }
 
                 string value = cell.Value as string;
@@ -268,7 +268,7 @@ namespace LormeDor.Program.ExcelParser
                     {
                         // Only cells whose whole text is exactly "0" are cleared; values such as
                         // "0.5" or "10" are kept.
-                        worksheet[cell.Row, cell.Column] = documentAmountValue.Replace("0", string.Empty);
+                        worksheetCells[cell.Row, cell.Column] = documentAmountValue.Replace("0", string.Empty);
                     }
                 }
             }
@@ -284,7 +284,7 @@ namespace LormeDor.Program.ExcelParser
                 // leading one.
                 if (cellValue != null && cellValue.Contains(Properties.Settings.Default.PrefixValue))
                 {
-                    worksheet[cell.Row, cell.Column] =
+                    worksheetCells[cell.Row, cell.Column] =
                         cellValue.Replace(Properties.Settings.Default.PrefixValue, 
                            Properties.Settings.Default.FullNameValue);
                 }
@@ -358,9 +358,9 @@ namespace LormeDor.Program.ExcelParser
         private List<string> GetDistinctCellValues(List<Range> ranges)
         {
             List<string> cellValues = new List<string>();
-            foreach (Range ranage in ranges)
+            foreach (Range range in ranges)
             {
-                foreach (Range cell in ranage)
+                foreach (Range cell in range)
                 {
                     if (cell?.Value != null)
                     {

@@ -28,9 +28,9 @@ namespace LormeDor.Program.ExcelParser.Cache
         {
             if (File.Exists(_cacheFilePath))
             {
-                var unitNames = File.ReadAllText(_cacheFilePath);
+                var newNames = File.ReadAllText(_cacheFilePath);
                 // An empty file yields null rather than an empty list.
-                return JsonConvert.DeserializeObject<List<NewName>>(unitNames);
+                return JsonConvert.DeserializeObject<List<NewName>>(newNames);
             }
 
             return new List<NewName>();

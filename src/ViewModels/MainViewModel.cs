@@ -104,12 +104,12 @@ namespace LormeDor.Program.ExcelParser.ViewModels
                 // Merge rule: an exact pair already cached is kept; otherwise every cached entry
                 // for that current name is replaced by the new pair. Example: cached A→X, current
                 // A→Y gives A→Y; cached B→Z is kept.
-                foreach (var currentNames in newMappings)
+                foreach (var newMapping in newMappings)
                 {
-                    if (!cachedMappings.Any(cn => cn.CurrentName == currentNames.CurrentName && cn.NewName == currentNames.NewName))
+                    if (!cachedMappings.Any(cn => cn.CurrentName == newMapping.CurrentName && cn.NewName == newMapping.NewName))
                     {
-                        cachedMappings.RemoveAll(np => np.CurrentName == currentNames.CurrentName);
-                        cachedMappings.Add(currentNames);
+                        cachedMappings.RemoveAll(np => np.CurrentName == newMapping.CurrentName);
+                        cachedMappings.Add(newMapping);
                     }
                 }
                 NameMappingCache.Current.SaveNameMappings(cachedMappings);
