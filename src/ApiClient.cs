@@ -1,5 +1,6 @@
+using System;
 using System.Net.Http;
-using System.Windows;
+using System.Threading.Tasks;
 using System.Xml.Serialization;
 using LormeDor.Program.ExcelParser.Models;
 
@@ -20,22 +21,19 @@ namespace LormeDor.Program.ExcelParser
             _httpClient = new HttpClient(_clientHandler);
             // Relative request paths below resolve against this address, so the configured server
             // URL should end with a slash to keep its own path segment.
-            _httpClient.BaseAddress =
-                new System.Uri(LormeDor.Program.ExcelParser.Properties.Settings.Default.IikoServerURL);
+            _httpClient.BaseAddress = new Uri(Properties.Settings.Default.IikoServerURL);
         }
 
-        public async System.Threading.Tasks.Task<string> GetToken()
+        public async Task<string> GetToken()
         {
             var token = string.Empty;
 
             try
             {
                 var response = await _httpClient.GetAsync("resto/api/auth?login="
-                                                          + LormeDor.Program.ExcelParser.Properties.Settings.Default
-                                                              .IikoLogin
+                                                          + Properties.Settings.Default.IikoLogin
                                                           + "&pass="
-                                                          + LormeDor.Program.ExcelParser.Properties.Settings.Default
-                                                              .IikoSHA1Password);
+                                                          + Properties.Settings.Default.IikoSHA1Password);
                 response.EnsureSuccessStatusCode();
                 token = await response.Content.ReadAsStringAsync();
             }
@@ -43,7 +41,7 @@ namespace LormeDor.Program.ExcelParser
             {
                 Logger.Current.LogError(ex.Message);
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 Logger.Current.LogError(ex.Message);
             }
@@ -61,7 +59,7 @@ namespace LormeDor.Program.ExcelParser
             }
         }
 
-        public async System.Threading.Tasks.Task ReleaseToken(string token)
+        public async Task ReleaseToken(string token)
         {
             // A null token means sign-in already failed and logged its own error, so there is
             // nothing to release.
@@ -84,13 +82,13 @@ namespace LormeDor.Program.ExcelParser
             {
                 Logger.Current.LogError(ex.Message);
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 Logger.Current.LogError(ex.Message);
             }
         }
 
-        public async System.Threading.Tasks.Task<string> GetIncomingInvoice(string incomingInvoiceNumber, string token)
+        public async Task<string> GetIncomingInvoice(string incomingInvoiceNumber, string token)
         {
             // Same null-token contract as release: the lookup is skipped and null is returned
             // instead of sending an unauthenticated request.
@@ -109,9 +107,9 @@ namespace LormeDor.Program.ExcelParser
                 var response = await _httpClient.GetAsync("resto/api/documents/export/incomingInvoice/byNumber?key="
                                                           + token
                                                           + "&number="
-                                                          + System.Uri.EscapeDataString(incomingInvoiceNumber)
+                                                          + Uri.EscapeDataString(incomingInvoiceNumber)
                                                           + "&from=2022-01-01&to="
-                                                          + System.DateTime.Now.ToString("yyyy-MM-dd")
+                                                          + DateTime.Now.ToString("yyyy-MM-dd")
                                                           + "&currentYear=false");
                 var stream = await response.Content.ReadAsStreamAsync();
                 // Only a success status is deserialized; an error body would not match the
@@ -130,7 +128,7 @@ namespace LormeDor.Program.ExcelParser
             {
                 Logger.Current.LogError(ex.Message);
             }
-            catch (System.Exception ex)
+            catch (Exception ex)
             {
                 Logger.Current.LogError(ex.Message);
             }
